@@ -273,13 +273,14 @@ namespace E_Mouse
         {
             FenmetecFinger.Close();
             Config.ComPortNum = 0; // Deselect com port
+            if (FenmetecFinger != null) FenmetecFinger.Quit();
             if (sender != MenuStripItemImpostazioni_ModificaCOM.DropDownItems[0]) // Altrimenti è stata scelta l'opzione "None"
             {
-                if (FenmetecFinger != null) FenmetecFinger.Quit();
                 // The number is the text after "COM", and Convert.ToByte limits it to 0–255.
                 Config.ComPortNum = Convert.ToByte(sender.ToString().Substring(3));
-                FenmetecFinger = new _FenmetecFinger("COM" + Config.ComPortNum, Config.ComPortSpeed, @"\\" + Config.DistribIp + Config.DistribPath);
             }
+            // With "None" the link goes to COM0, where no reader answers, so the old port stays unused.
+            FenmetecFinger = new _FenmetecFinger("COM" + Config.ComPortNum, Config.ComPortSpeed, @"\\" + Config.DistribIp + Config.DistribPath);
             // The next timer tick probes the newly chosen port.
             deviceConnected = false;
             Config.RegKeyApp.SetValue("ComPortNum", Config.ComPortNum);
