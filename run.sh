@@ -15,7 +15,7 @@ if [ -z "${DISPLAY:-}" ]; then
     display=$(mktemp)
     Xvfb -displayfd 3 -screen 0 800x600x24 -nolisten tcp 3>"$display" 2>/dev/null &
     xvfb=$!
-    trap 'kill $xvfb; rm -f "$display"' EXIT
+    trap 'kill $xvfb; wait $xvfb || :; rm -f "$display"' EXIT
     while [ ! -s "$display" ] && kill -0 $xvfb; do sleep 0.1; done
     export DISPLAY=:$(cat "$display")
     echo "Xvfb on DISPLAY=$DISPLAY"

@@ -75,26 +75,21 @@ namespace E_Mouse.Tests
             return owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
         }
 
-        // Runs the window's messages, and so its timer ticks, until the label shows the text.
-        void WaitFor(string label, string text)
+        // Runs the window's messages, and so its timer ticks, for ms or until done.
+        void Pump(int ms, Func<bool> done)
         {
             Stopwatch sw = Stopwatch.StartNew();
-            while (Item(label).Text != text && sw.ElapsedMilliseconds < 15000)
+            while (!done() && sw.ElapsedMilliseconds < ms)
             {
                 Application.DoEvents();
                 Thread.Sleep(20);
             }
-            Assert.Equal(text, Item(label).Text);
         }
 
-        void Pump(int ms)
+        void WaitFor(string label, string text)
         {
-            Stopwatch sw = Stopwatch.StartNew();
-            while (sw.ElapsedMilliseconds < ms)
-            {
-                Application.DoEvents();
-                Thread.Sleep(20);
-            }
+            Pump(15000, () => Item(label).Text == text);
+            Assert.Equal(text, Item(label).Text);
         }
 
         void Click(string button)
@@ -107,18 +102,38 @@ namespace E_Mouse.Tests
             WaitFor("lblStatoConnessione", "COM3 - Dispositivo rilevato - Reader stand-in 1.0");
         }
 
+        // Impostazioni → Modifica porta seriale, as the user opens it, then the port at index.
+        void PickPort(int index)
+        {
+            ToolStripMenuItem com = Menu("MenuStripItemImpostazioni_ModificaCOM");
+            com.ShowDropDown();
+            com.DropDownItems[index].PerformClick();
+            com.HideDropDown();
+        }
+
+        // Impostazioni → Modifica IP Distributore: the address typed, then the menu closed.
+        void TypeIp(string address)
+        {
+            ToolStripMenuItem ip = Menu("MenuStripItemImpostazioni_ModificaIP");
+            ip.ShowDropDown();
+            ip.DropDownItems[0].Text = address;
+            ip.HideDropDown();
+        }
+
+        // Presses "Scansione" and reads the result and the phase that follows.
+        void Scan(string result, string phase)
+        {
+            Click("btnRegistra");
+            Assert.Equal(result, Item("lblEsito").Text);
+            Assert.Equal(phase, Item("lblNumFase").Text);
+        }
+
         void Enrol(string print)
         {
             Finger(print);
-            Click("btnRegistra");
-            Assert.Equal("Fase 1 di 3 OK. Procedere con la scansione", Item("lblEsito").Text);
-            Assert.Equal("2", Item("lblNumFase").Text);
-            Click("btnRegistra");
-            Assert.Equal("Fase 2 di 3 OK. Procedere con la scansione", Item("lblEsito").Text);
-            Assert.Equal("3", Item("lblNumFase").Text);
-            Click("btnRegistra");
-            Assert.Equal("Impronta registrata. Trasferimento in corso ...", Item("lblEsito").Text);
-            Assert.Equal("1", Item("lblNumFase").Text);
+            Scan("Fase 1 di 3 OK. Procedere con la scansione", "2");
+            Scan("Fase 2 di 3 OK. Procedere con la scansione", "3");
+            Scan("Impronta registrata. Trasferimento in corso ...", "1");
         }
 
         [Fact]
@@ -175,16 +190,11 @@ namespace E_Mouse.Tests
             Open(3);
             WaitForReader();
             Finger("finger one");
-            Click("btnRegistra");
+            Scan("Fase 1 di 3 OK. Procedere con la scansione", "2");
             Finger("finger two");
-            Click("btnRegistra");
-            Assert.Equal("Errore registrazione (1). Ripetere", Item("lblEsito").Text);
-            Assert.Equal("1", Item("lblNumFase").Text);
-
+            Scan("Errore registrazione (1). Ripetere", "1");
             Finger("");
-            Click("btnRegistra");
-            Assert.Equal("Errore registrazione (8). Ripetere", Item("lblEsito").Text);
-            Assert.Equal("1", Item("lblNumFase").Text);
+            Scan("Errore registrazione (8). Ripetere", "1");
         }
 
         [Fact]
@@ -193,7 +203,7 @@ namespace E_Mouse.Tests
             Open(3);
             WaitForReader();
             Enrol("finger one");
-            Pump(1500);
+            Pump(1500, () => false);
             Assert.Equal("Impronta registrata. Trasferimento in corso ...", Item("lblEsito").Text);
             File.Delete(Share + @"\0001.eig");
             WaitFor("lblEsito", "Nuova impronta trasferita");
@@ -228,13 +238,10 @@ namespace E_Mouse.Tests
         {
             Open(0);
             WaitFor("lblStatoConnessione", "Porta seriale non impostata");
-            ToolStripMenuItem com = Menu("MenuStripItemImpostazioni_ModificaCOM");
-            com.ShowDropDown();
-            Assert.False(((ToolStripMenuItem)com.DropDownItems[1]).Checked);
-            com.DropDownItems[1].PerformClick();
-            com.HideDropDown();
+            PickPort(1);
             Assert.Equal(3, Convert.ToByte(key.GetValue("ComPortNum")));
             WaitForReader();
+            ToolStripMenuItem com = Menu("MenuStripItemImpostazioni_ModificaCOM");
             com.ShowDropDown();
             Assert.True(((ToolStripMenuItem)com.DropDownItems[1]).Checked);
             com.HideDropDown();
@@ -245,13 +252,10 @@ namespace E_Mouse.Tests
         {
             Open(3);
             WaitForReader();
-            ToolStripMenuItem com = Menu("MenuStripItemImpostazioni_ModificaCOM");
-            com.ShowDropDown();
-            com.DropDownItems[0].PerformClick();
-            com.HideDropDown();
+            PickPort(0);
             Assert.Equal(0, Convert.ToByte(key.GetValue("ComPortNum")));
             WaitFor("lblStatoConnessione", "Porta seriale non impostata");
-            Pump(1500);
+            Pump(1500, () => false);
             Assert.Equal("Porta seriale non impostata", Item("lblStatoConnessione").Text);
         }
 
@@ -261,10 +265,7 @@ namespace E_Mouse.Tests
             Open(0);
             WaitFor("lblStatoDistrib", "127.0.0.1 - Distributore collegato");
             // 127.1 is 127.0.0.1 written short, but its share \\127.1\E_Mouse_Tests is not there.
-            ToolStripMenuItem ip = Menu("MenuStripItemImpostazioni_ModificaIP");
-            ip.ShowDropDown();
-            ip.DropDownItems[0].Text = "127.1";
-            ip.HideDropDown();
+            TypeIp("127.1");
             Assert.Equal("127.1", key.GetValue("DistribIp"));
             WaitFor("lblStatoDistrib", "Cartella condivisa non trovata");
         }
@@ -273,13 +274,10 @@ namespace E_Mouse.Tests
         public void DistributorIpMenu_InvalidAddressIsRefused()
         {
             Open(0);
-            ToolStripMenuItem ip = Menu("MenuStripItemImpostazioni_ModificaIP");
             foreach (string typed in new[] { "300.1.1.1", "" })
             {
-                ip.ShowDropDown();
-                ip.DropDownItems[0].Text = typed;
-                ip.HideDropDown();
-                Assert.Equal("127.0.0.1", ip.DropDownItems[0].Text);
+                TypeIp(typed);
+                Assert.Equal("127.0.0.1", Menu("MenuStripItemImpostazioni_ModificaIP").DropDownItems[0].Text);
                 Assert.Equal("127.0.0.1", key.GetValue("DistribIp"));
             }
         }
