@@ -110,7 +110,7 @@ namespace E_Mouse
                     continue;
                 }
                 txBytes.RemoveRange(0, 8);
-                byte[] reply;
+                List<byte> reply;
                 lock (reader) reply = Answer(f[1], f[2], f[3], f[4]);
                 if (reply == null) continue;
                 lock (rxBytes) rxBytes.AddRange(reply);
@@ -136,14 +136,14 @@ namespace E_Mouse
         }
 
         // The header with the data length in q1 q2, then F5 data CHK F5, CHK the XOR of the data.
-        static byte[] Packet(byte cmd, List<byte> data)
+        static List<byte> Packet(byte cmd, List<byte> data)
         {
             List<byte> reply = Header(cmd, data.Count >> 8, data.Count & 0xFF, FP.FP_ACK_SUCCESS);
             reply.Add(0xF5);
             reply.AddRange(data);
             reply.Add(data.Aggregate((byte)0, (chk, b) => (byte)(chk ^ b)));
             reply.Add(0xF5);
-            return reply.ToArray();
+            return reply;
         }
 
         // The finger on the sensor: its template is the file's content repeated to fill 193 bytes.
@@ -158,7 +158,7 @@ namespace E_Mouse
             return template;
         }
 
-        byte[] Answer(byte cmd, byte p1, byte p2, byte p3)
+        List<byte> Answer(byte cmd, byte p1, byte p2, byte p3)
         {
             int id = p1 * 256 + p2;
             switch (cmd)
@@ -167,10 +167,10 @@ namespace E_Mouse
                     return Packet(cmd, Encoding.ASCII.GetBytes(Version).ToList());
                 case 0x2E: // timeout acquisizione
                     if (p3 == 0) reader.CaptureTimeout = p2;
-                    return Header(cmd, 0, reader.CaptureTimeout, FP.FP_ACK_SUCCESS).ToArray();
+                    return Header(cmd, 0, reader.CaptureTimeout, FP.FP_ACK_SUCCESS);
                 case 0x05: // cancella tutti gli utenti
                     reader.Users.Clear();
-                    return Header(cmd, 0, 0, FP.FP_ACK_SUCCESS).ToArray();
+                    return Header(cmd, 0, 0, FP.FP_ACK_SUCCESS);
                 case 0x2B: // tutti gli utenti
                     List<byte> list = new List<byte> { (byte)(reader.Users.Count >> 8), (byte)reader.Users.Count };
                     foreach (KeyValuePair<int, User> u in reader.Users)
@@ -181,18 +181,18 @@ namespace E_Mouse
                 case 0x01:
                 case 0x02:
                 case 0x03: // registrazione, passi 1-3
-                    return Header(cmd, 0, 0, AddStep(cmd, id, p3)).ToArray();
+                    return Header(cmd, 0, 0, AddStep(cmd, id, p3));
                 case 0x0C: // confronto 1:N
                     byte[] finger = Capture();
-                    if (finger == null) return Header(cmd, 0, 0, FP.FP_ACK_TIMEOUT).ToArray();
+                    if (finger == null) return Header(cmd, 0, 0, FP.FP_ACK_TIMEOUT);
                     foreach (KeyValuePair<int, User> u in reader.Users)
                     {
-                        if (u.Value.Template.SequenceEqual(finger)) return Header(cmd, u.Key >> 8, u.Key & 0xFF, u.Value.Privilege).ToArray();
+                        if (u.Value.Template.SequenceEqual(finger)) return Header(cmd, u.Key >> 8, u.Key & 0xFF, u.Value.Privilege);
                     }
-                    return Header(cmd, 0, 0, FP.FP_ACK_NOUSER).ToArray();
+                    return Header(cmd, 0, 0, FP.FP_ACK_NOUSER);
                 case 0x31: // upload template utente
                     User user;
-                    if (!reader.Users.TryGetValue(id, out user)) return Header(cmd, 0, 0, FP.FP_ACK_NOUSER).ToArray();
+                    if (!reader.Users.TryGetValue(id, out user)) return Header(cmd, 0, 0, FP.FP_ACK_NOUSER);
                     List<byte> data = new List<byte> { p1, p2, user.Privilege };
                     data.AddRange(user.Template);
                     return Packet(cmd, data);
