@@ -93,12 +93,13 @@ namespace E_Mouse
             }
         }
 
-        // Each char goes out as the byte of the same value, as the reader's Windows host sends them;
-        // Encoding is not used for this.
+        // The chars go out as Encoding makes them bytes, as on the real port. A reader moved off this
+        // port (READER_PORT changed) answers nothing.
         public void Write(char[] buffer, int offset, int count)
         {
             if (!IsOpen) throw new InvalidOperationException("The port is closed.");
-            for (int i = offset; i < offset + count; i++) txBytes.Add((byte)buffer[i]);
+            txBytes.AddRange(Encoding.GetBytes(buffer, offset, count));
+            if (portName != ReaderPort) txBytes.Clear();
 
             // A command frame is F5 cmd p1 p2 p3 0 CHK F5, CHK the XOR of the five bytes between.
             while (txBytes.Count >= 8)

@@ -214,7 +214,7 @@ namespace E_Mouse
         {
             byte[] txbuff = { cmd, p1, p2, p3, 0 };
 
-            return TxRxData(Encoding.UTF8.GetString(txbuff, 0, 5), msRxTO, waitDataPacket);
+            return TxRxData(Encoding.GetEncoding(28591).GetString(txbuff, 0, 5), msRxTO, waitDataPacket);
         }
 
         private bool TxRxCmd(byte cmd, byte p1, byte p2, byte p3, string dataPacket, int msRxTO, bool waitDataPacket)
@@ -287,7 +287,8 @@ namespace E_Mouse
         {
             ComPort = new SerialPort(_portName, _portSpeed, Parity.None, 8, StopBits.One);
             ComPort.Handshake = Handshake.None;
-            ComPort.Encoding = Encoding.Default;
+            // Latin-1 sends each char 0 to 255 as the byte of the same value.
+            ComPort.Encoding = Encoding.GetEncoding(28591);
             ComPort.DataReceived += new SerialDataReceivedEventHandler(RxInterrupt);
 
             ND_PerfCounter timer = new ND_PerfCounter();
