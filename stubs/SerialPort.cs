@@ -1,7 +1,8 @@
 // Stand-in for System.IO.Ports.SerialPort with the fingerprint reader behind it, for Mono on Linux,
 // where there is no reader and Mono's own port raises no DataReceived. Only the members that Form1
-// and _FenmetecFinger call. The reader sits on the port named by READER_PORT (default COM3); the
-// finger on its sensor is the content of the file named by READER_FINGER (unset or empty: none).
+// and _FenmetecFinger call. The reader sits on the port named by READER_PORT (default COM3), and
+// changing it unplugs the reader; the finger on its sensor is the content of the file named by
+// READER_FINGER (unset or empty: none).
 using System;
 using System.Collections.Generic;
 using System.IO;

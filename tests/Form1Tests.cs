@@ -34,6 +34,7 @@ namespace E_Mouse.Tests
         public void Dispose()
         {
             if (form != null) Close();
+            Environment.SetEnvironmentVariable("READER_PORT", null);
             if (Directory.Exists(Share)) Directory.Delete(Share, true);
             File.Delete(fingerFile);
         }
@@ -195,6 +196,18 @@ namespace E_Mouse.Tests
             Scan("Errore registrazione (1). Ripetere", "1");
             Finger("");
             Scan("Errore registrazione (8). Ripetere", "1");
+        }
+
+        [Fact]
+        public void Enrol_ReaderUnpluggedFailsUntilPluggedBack()
+        {
+            Open(3);
+            WaitForReader();
+            Finger("finger one");
+            Environment.SetEnvironmentVariable("READER_PORT", "COM4");
+            Scan("Errore registrazione (255). Ripetere", "1");
+            Environment.SetEnvironmentVariable("READER_PORT", null);
+            Scan("Fase 1 di 3 OK. Procedere con la scansione", "2");
         }
 
         [Fact]

@@ -174,8 +174,14 @@ namespace E_Mouse
         public void Open()
         {
             mtx.WaitOne();
-            ComPort.Open();
-            mtx.ReleaseMutex();
+            try
+            {
+                ComPort.Open();
+            }
+            finally
+            {
+                mtx.ReleaseMutex();
+            }
         }
 
         public bool isOpen()
@@ -438,11 +444,21 @@ namespace E_Mouse
                             else
                             {
                                 // With no header within RxTO, the port is reopened before the next
-                                // command and _rxOK stays false, so the caller gets false.
-                                mtx.WaitOne();
-                                ComPort.Close();
-                                ComPort.Open();
-                                mtx.ReleaseMutex();
+                                // command and _rxOK stays false, so the caller gets false; if it
+                                // fails to open, the next command tries again.
+                                try
+                                {
+                                    mtx.WaitOne();
+                                    ComPort.Close();
+                                    ComPort.Open();
+                                }
+                                catch
+                                {
+                                }
+                                finally
+                                {
+                                    mtx.ReleaseMutex();
+                                }
                             }
                         }
                     }
