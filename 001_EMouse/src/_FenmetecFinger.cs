@@ -659,9 +659,9 @@ namespace E_Mouse
         private bool DownloadSpecEigenvalue(int userID, int userPriv, string eigenvalue)
         {
             string txbuff = "";
-            txbuff = txbuff + (byte)(userID >> 8);
-            txbuff = txbuff + (byte)userID;
-            txbuff = txbuff + (byte)userPriv;
+            txbuff = txbuff + (char)(byte)(userID >> 8);
+            txbuff = txbuff + (char)(byte)userID;
+            txbuff = txbuff + (char)(byte)userPriv;
             txbuff = txbuff + eigenvalue;
             int DataLen = 3 + eigenvalue.Length;
             return TxRxCmd(0x41, (byte)(DataLen >> 8), (byte)DataLen, 0x00, txbuff, 2000, false);
@@ -684,7 +684,7 @@ namespace E_Mouse
             }
         }
 
-        private bool LoadEigenvalue(int userID, string eigenvalue)
+        private bool LoadEigenvalue(int userID, ref string eigenvalue)
         {
             bool loaded = false;
             string filename = _minutiaPath + "/" + String.Format("{0:X4}", userID) + ".eig";
@@ -694,7 +694,7 @@ namespace E_Mouse
                 int dimension = (int)f.Length;
                 using (BinaryReader br = new BinaryReader(File.Open(filename, FileMode.Open)))
                 {
-                    eigenvalue = br.ReadChars(dimension).ToString();
+                    eigenvalue = Encoding.GetEncoding(28591).GetString(br.ReadBytes(dimension));
                 }
                 loaded = true;
             }
