@@ -236,12 +236,12 @@ namespace E_Mouse
 
         private bool TxRxData(string data, int msRxTO, bool waitDataPacket)
         {
+            this.setWaitRxComplete(false);
             mtx.WaitOne();
             _data = data;        // Salva dati da inviare
             _msRxTO = msRxTO;        // Salva TimeOut
             _waitDataPacket = waitDataPacket;        // Attende il DataPacket
             mtx.ReleaseMutex();
-            this.setWaitRxComplete(false);
             ND_PerfCounter timer = new ND_PerfCounter();
             long n0 = timer.GetTimer();
             long timeout;
@@ -410,34 +410,37 @@ namespace E_Mouse
 
                                         if (!(RxData.Length >= getWaitNBytes()))
                                         {
-                                            // Clearing the flag makes the next wait last until
-                                            // RxInterrupt sees the full expected length.
-                                            this.setRxOK(false);
+                                            // Clearing the flag, unless the buffer already holds the
+                                            // full expected length, makes the next wait last until
+                                            // RxInterrupt sees it.
+                                            mtx.WaitOne();
+                                            _rxOK = _rxBuffer.Length >= _waitNBytes;
+                                            mtx.ReleaseMutex();
 
                                             n0 = timer.GetTimer();
                                             while (!timer.Timeout(n0, RxTO) && (!getRxOK())) Thread.Sleep(10);
-                                            if (getRxOK()) // i Dati ci sono -> attendere il datapacket se richiesto
-                                            {
-                                                RxData = getRxBuffer();
-
-                                                byte bCheck = 0;
-
-                                                // The data starts at index 9, after the header and
-                                                // the opening 0xF5, and ends before the checksum at
-                                                // Length-2 and the closing 0xF5.
-                                                for (i = 9; i < RxData.Length - 2; i++)
-                                                {
-                                                    bCheck = (byte)(bCheck ^ RxData[i]);
-                                                }
-                                                if (bCheck != RxData[RxData.Length - 2])
-                                                {
-                                                    this.setRxOK(false);
-                                                    System.Console.WriteLine("DataPacket CHK Error");
-                                                }
-                                            }
-
-
                                         }
+                                        if (getRxOK()) // i Dati ci sono -> attendere il datapacket se richiesto
+                                        {
+                                            RxData = getRxBuffer();
+
+                                            byte bCheck = 0;
+
+                                            // The data starts at index 9, after the header and
+                                            // the opening 0xF5, and ends before the checksum at
+                                            // Length-2 and the closing 0xF5.
+                                            for (i = 9; i < RxData.Length - 2; i++)
+                                            {
+                                                bCheck = (byte)(bCheck ^ RxData[i]);
+                                            }
+                                            if (bCheck != RxData[RxData.Length - 2])
+                                            {
+                                                this.setRxOK(false);
+                                                System.Console.WriteLine("DataPacket CHK Error");
+                                            }
+                                        }
+
+
                                     }
                                 }
                             }
