@@ -83,7 +83,7 @@ namespace E_Mouse
             }
 
             pictureBox1.Enabled = false ;
-            components = new Container();
+            components = components ?? new Container();
             ComponentResourceManager resources = new ComponentResourceManager(typeof(Form1));
             pictureBox1.Image = (Image)resources.GetObject("pictureBox1.Image");
             btnRegistra.Enabled = true ;
@@ -201,9 +201,17 @@ namespace E_Mouse
             string data = "12345678901234567890123456789012";
             byte[] buffer = Encoding.ASCII.GetBytes(data);
             int timeout = 120;
-            // This call blocks the UI thread for up to 120 ms.
-            PingReply reply = myPing.Send(Config.DistribIp, timeout, buffer, options);
-            if (reply.Status == IPStatus.Success)
+            // This call blocks the UI thread for up to 120 ms. A ping that throws counts as failed.
+            PingReply reply = null;
+            try
+            {
+                reply = myPing.Send(Config.DistribIp, timeout, buffer, options);
+            }
+            catch (PingException)
+            {
+            }
+            myPing.Dispose();
+            if (reply != null && reply.Status == IPStatus.Success)
             {
                 disconnectCounter = 0;
                 if (Directory.Exists(@"\\" + Config.DistribIp + Config.DistribPath))
