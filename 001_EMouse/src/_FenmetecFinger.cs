@@ -18,6 +18,8 @@ namespace E_Mouse
         /// DataReceived handler.
         /// </summary>
         Mutex mtx = new Mutex();
+        // Latin-1 turns each char 0 to 255 into the byte of the same value, and back.
+        static readonly Encoding Latin1 = Encoding.GetEncoding(28591);
         #region global variables
         SerialPort ComPort;
 
@@ -220,7 +222,7 @@ namespace E_Mouse
         {
             byte[] txbuff = { cmd, p1, p2, p3, 0 };
 
-            return TxRxData(Encoding.GetEncoding(28591).GetString(txbuff, 0, 5), msRxTO, waitDataPacket);
+            return TxRxData(Latin1.GetString(txbuff, 0, 5), msRxTO, waitDataPacket);
         }
 
         private bool TxRxCmd(byte cmd, byte p1, byte p2, byte p3, string dataPacket, int msRxTO, bool waitDataPacket)
@@ -293,8 +295,7 @@ namespace E_Mouse
         {
             ComPort = new SerialPort(_portName, _portSpeed, Parity.None, 8, StopBits.One);
             ComPort.Handshake = Handshake.None;
-            // Latin-1 sends each char 0 to 255 as the byte of the same value.
-            ComPort.Encoding = Encoding.GetEncoding(28591);
+            ComPort.Encoding = Latin1;
             ComPort.DataReceived += new SerialDataReceivedEventHandler(RxInterrupt);
 
             ND_PerfCounter timer = new ND_PerfCounter();
@@ -697,7 +698,7 @@ namespace E_Mouse
                 int dimension = (int)f.Length;
                 using (BinaryReader br = new BinaryReader(File.Open(filename, FileMode.Open)))
                 {
-                    eigenvalue = Encoding.GetEncoding(28591).GetString(br.ReadBytes(dimension));
+                    eigenvalue = Latin1.GetString(br.ReadBytes(dimension));
                 }
                 loaded = true;
             }
