@@ -6,7 +6,7 @@ cd "$(dirname "$0")"
 root=$PWD
 packages=${NUGET_PACKAGES:-$HOME/.nuget/packages}
 
-if [ "${1:-}" = test ]; then project=tests/E_Mouse.Tests.csproj; else project=001_EMouse/src/E_Mouse.csproj; fi
+if [ "${1:-}" = test ]; then project=tests/E_Mouse.Tests.csproj; else project=E_Mouse/E_Mouse.csproj; fi
 dotnet build "$project" -c Release -nologo -v quiet
 gcc -shared -fPIC -O2 -o stubs/libkernel32.so stubs/kernel32.c
 
@@ -28,5 +28,5 @@ if [ "${1:-}" = test ]; then
 else
     # The distributor's shared folder \\127.0.0.1\Impronte (see the README).
     mkdir -p /127.0.0.1/Impronte
-    mono 001_EMouse/src/bin/Release/net48/E_Mouse.exe
+    mono E_Mouse/bin/Release/net48/E_Mouse.exe
 fi
