@@ -169,7 +169,7 @@ namespace E_Mouse
             // to have run first.
             Thr_FenmetecFinger = new Thread(ThreadFenmetecFinger);
             Thr_FenmetecFinger.Start();
-            Console.WriteLine("Start FenmetecFinger " + @portName + "@" + @portSpeed.ToString() + " - " + minutiaPath);
+            Console.WriteLine("Start FenmetecFinger " + portName + "@" + portSpeed.ToString() + " - " + minutiaPath);
             Init();
         }
 
@@ -201,7 +201,6 @@ namespace E_Mouse
         private bool Init()
         {
             bool done;
-            char[] strbuff;
             done = ModuleVersion();
             done = SetReadCaptureTimeout(3);
             done = SetReadCaptureTimeout(-1);
@@ -211,9 +210,8 @@ namespace E_Mouse
             }
             else
             {
-                strbuff = getRxBuffer().ToCharArray();
                 // Adding 48 turns a value 0 to 9 in header byte 3 into its digit.
-                System.Console.WriteLine("Init()) ReadCaptureTimeout(): " + Convert.ToChar(48 + strbuff[3]).ToString());
+                System.Console.WriteLine("Init()) ReadCaptureTimeout(): " + Convert.ToChar(48 + getRxBuffer()[3]).ToString());
             }
             return true;
         }
@@ -227,13 +225,10 @@ namespace E_Mouse
 
         private bool TxRxCmd(byte cmd, byte p1, byte p2, byte p3, string dataPacket, int msRxTO, bool waitDataPacket)
         {
-            string DataPacket;
-            DataPacket = dataPacket;
-
             // The header frame goes out in fast mode with no reply wait, then the data frame is
             // sent as a second request.
             TxRxCmd(cmd, p1, p2, p3, 0, false);
-            return TxRxData(DataPacket, msRxTO, waitDataPacket);
+            return TxRxData(dataPacket, msRxTO, waitDataPacket);
         }
 
         private bool TxRxData(string data, int msRxTO, bool waitDataPacket)
@@ -245,9 +240,8 @@ namespace E_Mouse
             _waitDataPacket = waitDataPacket;        // Attende il DataPacket
             mtx.ReleaseMutex();
             ND_PerfCounter timer = new ND_PerfCounter();
-            long n0 = timer.GetTimer();
             long timeout;
-            bool iTO, rStatus;
+            bool iTO;
             // The caller waits five times the worker's reply timeout (or 500 in fast mode), in the
             // same counter units, so the worker normally ends its own wait first.
             if (msRxTO > 0) timeout = msRxTO * 5; else timeout = 500;
@@ -261,8 +255,7 @@ namespace E_Mouse
                 Thread.Sleep(10);
             }
             // The flag is returned even when the wait ended by timeout.
-            rStatus = getRxOK();
-            return rStatus; // true = risposta ricevuta OK            
+            return getRxOK(); // true = risposta ricevuta OK
         }
 
         //Reading Data function for SerialPort
@@ -327,7 +320,7 @@ namespace E_Mouse
                     NEW_TX = false;
 
                     string sData = "";
-                    sData = ""; this.ClearRxBuffer();
+                    this.ClearRxBuffer();
                     // A frame is 0xF5, the payload, the XOR of the payload bytes, then 0xF5; a
                     // five-byte command 09 00 00 00 00 becomes F5 09 00 00 00 00 09 F5.
                     sData = sData + (char)0xF5;
@@ -360,8 +353,7 @@ namespace E_Mouse
 
                     if (ComPort.IsOpen)
                     {
-                        Char[] txData = new char[2000];
-                        txData = sData.ToCharArray();
+                        Char[] txData = sData.ToCharArray();
                         ComPort.Write(txData, 0, sData.Length);
 
                         // In fast mode, true only means the frame was written; no reply is read.
@@ -607,8 +599,6 @@ namespace E_Mouse
             if (TxRxCmd(0x2B, 0x00, 0x00, 0x00, 2500, true))
             {
                 string rxdata = getRxBuffer();
-                char[] strbuff = rxdata.ToCharArray();
-                byte[] bytsbuff = Encoding.ASCII.GetBytes(rxdata);
                 // UserID possono essere da 0 a 4095
                 n_users = ((byte)rxdata[9]) * 256 + (byte)rxdata[10];
                 System.Console.WriteLine("GetAllUsersID# :" + n_users.ToString());
@@ -707,8 +697,7 @@ namespace E_Mouse
 
         private int BackupAllUsers()
         {
-            int BackupAllUsers = 0;
-            return BackupAllUsers;
+            return 0;
         }
 
         private int RestoreAllUsers()
