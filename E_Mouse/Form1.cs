@@ -69,7 +69,7 @@ namespace E_Mouse
                 {
                     // With id 0, byte 4 decides the message: 5 means a readable but unknown print,
                     // and any other value means a bad scan.
-                    if (RxBuffer[4] == 5)
+                    if (RxBuffer[4] == (byte)_FenmetecFinger.FP_STATUS.FP_ACK_NOUSER)
                     {
                         lblEsito.Text = "Impronta sconosciuta" ;
                         lblEsito.BackColor = Color.OrangeRed ;
@@ -112,7 +112,7 @@ namespace E_Mouse
                 FenmetecFinger.DeleteAllUsers();                 // cancella tutti gli utenti registrati
                 Retval = FenmetecFinger.AddFingerprintStep1(1);  // registrazione impronta
 
-                if (Retval == 0)
+                if (Retval == (byte)_FenmetecFinger.FP_STATUS.FP_ACK_SUCCESS)
                 {
                     /* Imposta la fase 2 */
                     regGood = true;
@@ -123,7 +123,7 @@ namespace E_Mouse
             else if (faseProg == 2)
             {
                 Retval = FenmetecFinger.AddFingerprintStep2(1);  // registrazione impronta
-                if (Retval == 0)
+                if (Retval == (byte)_FenmetecFinger.FP_STATUS.FP_ACK_SUCCESS)
                 {
                     /* Imposta la fase 3 */
                     regGood = true;
@@ -134,7 +134,7 @@ namespace E_Mouse
             else
             {
                 Retval = FenmetecFinger.AddFingerprintStep3(1);  // registrazione impronta
-                if (Retval == 0)
+                if (Retval == (byte)_FenmetecFinger.FP_STATUS.FP_ACK_SUCCESS)
                 {
                     lblEsito.Text = "Impronta registrata. Trasferimento in corso ...";
                     int userid = FenmetecFinger.getNewUserId();

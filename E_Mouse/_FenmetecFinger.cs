@@ -473,7 +473,7 @@ namespace E_Mouse
 
         public byte AddFingerprintStep1(byte userPrivilege)
         {
-            byte st = 0xFF;
+            byte st = (byte)FP_STATUS.FP_COMM_TIMEOUT;
 
             _newUserID = 0; //nuovo user ID stimato
             List<int> usersID = new List<int>();
@@ -526,7 +526,7 @@ namespace E_Mouse
         /// </summary>
         public byte AddFingerprintStep2(byte userPrivilege)
         {
-            byte st = 0xFF;
+            byte st = (byte)FP_STATUS.FP_COMM_TIMEOUT;
             if (_newUserID != 0)
             {
                 //Deve esserci il nuovo user ID stimato
@@ -548,7 +548,7 @@ namespace E_Mouse
 
         public byte AddFingerprintStep3(byte userPrivilege)
         {
-            byte st = 0xFF;
+            byte st = (byte)FP_STATUS.FP_COMM_TIMEOUT;
             if (_newUserID != 0)
             {
                 if (TxRxCmd(0x03, (byte)(_newUserID >> 8), (byte)_newUserID, userPrivilege, 2500, false))
