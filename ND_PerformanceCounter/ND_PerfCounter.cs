@@ -46,7 +46,7 @@ namespace ND_PerformanceCounter
                 // wrap point in milliseconds. With a frequency of 1000000 that is 4294967 ms, so a
                 // start of 4294900 and a current of 100 give 67 + 100 = 167 elapsed ms, and an
                 // interval of 50 returns true.
-                if ((((long)4294967295000 / _PC._PerformanceTimerFreq) - StartCounter) + CurrentValue >= msInterval)
+                if (((4294967295000 / _PC._PerformanceTimerFreq) - StartCounter) + CurrentValue >= msInterval)
                     return true;
                 return false;
             }
@@ -99,7 +99,7 @@ namespace ND_PerformanceCounter
         internal override long GetTimer()
         {
             long Counter = 0;
-            long uSeconds = 0;
+            long mSeconds = 0;
             while (true)
             {
                 // CoreDll reports success as non-zero. A failed query is retried, so this loop
@@ -108,17 +108,17 @@ namespace ND_PerformanceCounter
                 {
                     // Ticks become whole milliseconds with integer division. A frequency of zero
                     // throws DivideByZeroException here.
-                    uSeconds = (Counter * 1000) / _PerformanceTimerFreq;
+                    mSeconds = (Counter * 1000) / _PerformanceTimerFreq;
                     // If the CPU overlaps every 49 Days of running, then drop so PPP timers don't locup
-                    if (uSeconds < 1)
+                    if (mSeconds < 1)
                         continue;
                     // On major version 5 or above any reading is accepted. On older versions a
                     // reading above 1165084 ms is discarded and the counter is read again.
-                    if ((Environment.OSVersion.Version.Major >= 5) || (uSeconds <= (long)1165084))
+                    if ((Environment.OSVersion.Version.Major >= 5) || (mSeconds <= 1165084))
                         break;
                 }
             }
-            return uSeconds;
+            return mSeconds;
         }
     }
 
@@ -138,22 +138,22 @@ namespace ND_PerformanceCounter
         internal override long GetTimer()
         {
             long Counter = 0;
-            long uSeconds = 0;
+            long mSeconds = 0;
             while (true)
             {
                 // A failed query is retried rather than reported. If the query keeps failing,
                 // GetTimer never returns.
                 if (QueryPerformanceCounter(out Counter))
                 {
-                    uSeconds = (Counter * 1000) / _PerformanceTimerFreq;
+                    mSeconds = (Counter * 1000) / _PerformanceTimerFreq;
                     // If the CPU overlaps every 49 Days of running, then drop so PPP timers don't locup
-                    if (uSeconds < 1)
+                    if (mSeconds < 1)
                         continue;
                     else
                         break;
                 }
             }
-            return uSeconds;
+            return mSeconds;
         }
 
         //======================================================================================
