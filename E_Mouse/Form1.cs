@@ -83,7 +83,6 @@ namespace E_Mouse
             }
 
             pictureBox1.Enabled = false ;
-            components = components ?? new Container();
             ComponentResourceManager resources = new ComponentResourceManager(typeof(Form1));
             pictureBox1.Image = (Image)resources.GetObject("pictureBox1.Image");
             btnRegistra.Enabled = true ;
